@@ -1,0 +1,8 @@
+namespace TelneVia.Ufc2DemoSoftware.Models;
+
+public enum PlotViewMode
+{
+    Full,
+    Jump,
+    Slide
+}

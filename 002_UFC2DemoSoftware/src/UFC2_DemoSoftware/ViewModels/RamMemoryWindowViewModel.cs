@@ -1,0 +1,114 @@
+using System;
+using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
+using TelneVia.Ufc2DemoSoftware.Services.Interfaces;
+
+using TelneVia.Common.Services.Interfaces;
+using TelneVia.Common.Commands;
+using System.Windows;
+using At2Tools.Shepherd.Logging;
+using TelneVia.Ufc2DemoSoftware.Extensions.NotificationServiceExtensions;
+using TelneVia.Usb;
+using TelneVia.Devices.Ufc2;
+
+namespace TelneVia.Ufc2DemoSoftware.ViewModels
+{
+    public class RamMemoryWindowViewModel : DeviceInterfaceViewModelBase, IRamMemoryWindowViewModel
+    {
+        private bool isRam = true;
+        public bool IsRam
+        {
+            get => isRam;
+            set
+            {
+                SetProperty(ref isRam, value);
+                OnPropertyChanged(nameof(IsFwd));
+            }
+        }
+
+        public bool IsFwd { get => !isRam; set => IsRam = !value; }
+
+        private byte address;
+        public byte Address { get => address; set => SetProperty(ref address, value); }
+
+        private uint writeValue;
+        public uint WriteValue { get => writeValue; set => SetProperty(ref writeValue, value); }
+
+        private byte[] readData;
+        public byte[] ReadData { get => readData; set => SetProperty(ref readData, value); }
+
+        private uint status;
+        public uint Status { get => status; set => SetProperty(ref status, value); }
+
+        private DelegateCommand readRamCommand;
+        public DelegateCommand ReadRamCommand => readRamCommand ?? (readRamCommand = new DelegateCommand(this.ExecuteReadRamCommand, () => (DeviceInterface != null) && (!IsDummy)));
+
+        private DelegateCommand writeRamCommand;
+        public DelegateCommand WriteRamCommand => writeRamCommand ?? (writeRamCommand = new DelegateCommand(this.ExecuteWriteRamCommand, () => (DeviceInterface != null) && (!IsDummy)));
+
+        private DelegateCommand readToWriteCommand;
+        public DelegateCommand ReadToWriteCommand => readToWriteCommand ?? (readToWriteCommand = new DelegateCommand( ()=> WriteValue = ReadData?.ToUInt32() ?? 0 ));
+
+
+        protected IDialogService DialogService { get; private set; }
+        protected INotificationService NotificationService { get; private set; }
+       
+
+        public RamMemoryWindowViewModel(IDeviceService picoProgService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, INotificationService notificationService,
+            IDialogService dialogService)
+            :
+            base(picoProgService, assemblyInfoService, helpService)
+        {
+            DialogService = dialogService;
+            NotificationService = notificationService;
+
+            ReadRamCommand.RaiseCanExecuteChanged();
+            WriteRamCommand.RaiseCanExecuteChanged();
+        }
+
+        protected override void OnDeviceChanged(object sender, EventArgs e)
+        {
+            base.OnDeviceChanged(sender, e);
+            ReadRamCommand.RaiseCanExecuteChangedDispatched();
+            WriteRamCommand.RaiseCanExecuteChangedDispatched();
+        }
+
+
+        private void ExecuteReadRamCommand()
+        {
+            try
+            { 
+                ReadData = DeviceInterface.Read((ushort)Address, 4);
+            }
+            catch (TelneViaUsbException exc)
+            {
+                Log.Exception(exc);
+                NotificationService.UsbException(exc);
+            }
+            catch (Exception exc)
+            {
+                Log.Exception(exc);
+                NotificationService.Exception(exc);
+            }
+        }
+
+        private void ExecuteWriteRamCommand()
+        {
+            try
+            {
+                byte[] writedata = Ufc2.ToByteParam(writeValue);
+                DeviceInterface.Write((ushort)Address, writedata);
+            }
+            catch (TelneViaUsbException exc)
+            {
+                Log.Exception(exc);
+                NotificationService.UsbException(exc);
+            }
+            catch (Exception exc)
+            {
+                Log.Exception(exc);
+                NotificationService.Exception(exc);
+            }
+        }
+
+    }
+}
