@@ -37,6 +37,7 @@ namespace TelneVia.Devices.Ufc2
             C_IRQ_EN_MC_BATCH_DONE = 0b0000_1000,
             C_IRQ_EN_STASK_DONE = 0b0001_0000,
             C_IRQ_EN_USM_PAUSE_ERR = 0b0010_0000,
+            None = 0,
             C_IRQ_EN_TSC_TMO = 0b0100_0000
         }
         [Flags]
@@ -50,12 +51,14 @@ namespace TelneVia.Devices.Ufc2
         public enum TaskSequenceControlFlags : uint
         {
             C_USM_REPEAT = 0b00_00001000,
+            None = 0,
             C_LDO_FEP_MODE = 0b100_00000000
         }
 
         [Flags]
         public enum PowerManagementFlags : uint
         {
+            None = 0,
             C_VDD18_SW_MODE = 0b10000
         }
 
@@ -64,6 +67,7 @@ namespace TelneVia.Devices.Ufc2
         {
             C_TDC_PHS_MODE = 0b0001_0000_00000000,
             C_PHS_INCR = 0b1000_0000_00000000,
+            None = 0,
         }
 
         [Flags]
@@ -72,6 +76,7 @@ namespace TelneVia.Devices.Ufc2
             C_USM_SENSOR_MODE = 0b0001_00000000_00000000,
             C_USM_AM_MODE = 0b0010_00000000_00000000,
             C_ZCC_MODE = 0b01000000_00000000_00000000_00000000,
+            None = 0,
             C_ZCC_INIT_EN = 0b10000000_00000000_00000000_00000000
             
         }
@@ -80,18 +85,22 @@ namespace TelneVia.Devices.Ufc2
         public enum UltrasonicHitControlFlags : uint
         {
             C_TOF_HIT_RLS_MODE = 0b0_00000000_000000_00_01000000,
+            SNR_EN = C_TOF_HIT_RLS_MODE,
+            None = 0,
             C_TOF_HIT_IGN_MODE = 0b0_00000000_000000_00_10000000
         }
 
         [Flags]
         public enum MeasureCycleTimerFlags : uint
         {
+            None = 0,
             C_MCT_EN = 0b0_00000000_00000000_10_000000_00000000
         }
 
         [Flags]
         public enum USWaveMonitorFlags:uint
         {
+            None = 0,
             C_USM_AM_VEXT_SEL = 0b10000000_00000000_00000000_00000000
         }
 
@@ -109,6 +118,13 @@ namespace TelneVia.Devices.Ufc2
             EC_MCT_CLR = 16,
             EC_MCT_HALT = 8,
             EC_MM_ENA = 4,
+            None = EC_MM_DIS,
+            C_MCYCLE_CTRL000 = EC_MM_ENA,
+            MeasurementControlClear = EC_MCT_CLR,
+            MainTriggerEnableOn = EC_MM_ENA,
+            FrontendReceiverEnableOn = 1,
+            FrontendPztEnableOn = 2,
+            Commit = 64,
             EC_MM_DIS = 0
         }
 
@@ -128,6 +144,8 @@ namespace TelneVia.Devices.Ufc2
             F_SS_MIS_REQ = 0b0000_1000,
             F_SS_BLD_REQ = 0b0000_0100,
             F_SS_MAIN_STATE = 0b0000_0010,
+            MeasureModeControlSet = F_SS_MAIN_STATE,
+            MeasureModeControlMask = F_SS_MCT_HALT,
             F_SS_LSO_STATE = 0b0000_0001
         }
 
@@ -176,6 +194,7 @@ namespace TelneVia.Devices.Ufc2
         public enum ServiceTaskRequestParams : ushort
         {
             EC_EHSP_REQ = 113 << 3,
+            Default = EC_EHSP_REQ,
         }
         public enum ResetManagementRequestParams : ushort
         {
@@ -184,6 +203,8 @@ namespace TelneVia.Devices.Ufc2
             EC_SV_INIT = (84 << 3) | 4,
             EC_CR_INIT = 86 << 3,
             EC_FEP_INIT = 89 << 3,
+            RC_RM_RESET = EC_SYS_RST,
+            None = EC_DUMMY,
             EC_TCU_INIT = (91 << 3) | 4
         }
         public enum SpecialRegisterAddress : ushort
@@ -194,6 +215,11 @@ namespace TelneVia.Devices.Ufc2
             SR_TDC_HM_FINE2 = 231,  //HM_FINE2
             SR_TDC_HM_GRAY = 232, //TDC_HM_GRAY
             SR_DCO_SAR = 233, //SC DCO Fine Time Measurement
+            TDC_HM_FINE1 = SR_TDC_HM_FINE1,
+            TDC_HM_FINE2 = SR_TDC_HM_FINE2,
+            TDC_HM_GRAY1 = SR_TDC_HM_GRAY,
+            DCO_TRIM = SR_DCO_SAR,
+            Device_ID = SR_DEVICE_ID,
             SR_DEVICE_ID = 255
         }
         #endregion

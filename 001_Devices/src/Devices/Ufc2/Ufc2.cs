@@ -1,10 +1,9 @@
 using System;
 using System.Linq;
 using TelneVia.Usb;
-using TelneVia.Usb.PicoProgInterface;
+using static TelneVia.Usb.PicoProgInterface;
 using At2Tools.Data;
 using static TelneVia.Usb.Extensions;
-using Resources = TelneVia.Devices.Ufc2.Resources_Ufc2;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 
@@ -150,7 +149,7 @@ namespace TelneVia.Devices.Ufc2
 
                     RawValue = data.ToUInt32(14);
                     C_TOF_HIT_NO = (RawValue).GetBitRange(5, 0);
-                    CR_USM_HIT_CTRL = data.ToEnum<UltrasonicHitControlFlags>(4).ClearUnusedFlags();
+                    CR_USM_HIT_CTRL = data.ToEnum<UltrasonicHitControlFlags>(14).ClearUnusedFlags();
                     C_TOF_MULTIHIT_NO = (RawValue).GetBitRange(17, 13);
                 }
 

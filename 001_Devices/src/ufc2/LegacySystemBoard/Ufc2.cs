@@ -19,7 +19,7 @@ namespace TelneVia.Devices.Ufc2
         public void Invoke(object command, object param, int sleep = 0)
         {
             var word = (ushort)command;
-            word |= (ushort)param;
+            word |= (ushort)(param ?? (ushort)0);
             pp.Write(word, null);
             ts.AccurateSleep(sleep);
         }
@@ -246,7 +246,7 @@ namespace TelneVia.Devices.Ufc2
                 projectversion, projectname2, projectversion2, DateTime.Now.ToString("o"), "ROM_ADD_CFG");
             string equal = "equal 0x{0}\t; [0x{2}] {1}\n";
 
-            foreach (ConfigurationRegisterAddress item in Enum.GetValues(typeof(ConfigurationRegisterAddress)))
+            foreach (ConfigurationRegisterAddress item in Enum.GetValues(typeof(ConfigurationRegisterAddress)).Cast<ConfigurationRegisterAddress>().Distinct())
             {
                 content += string.Format(equal, buffer.Get(item).ToString("X8"), item.ToString(),
                     ((ushort)item).ToString("X2"));

@@ -381,6 +381,7 @@ namespace TelneVia.Devices.Ufc2
             /// (bit 15) - To modify Comparator status, Comparator must be disabled already (Bit 31; Bit 0;). TDC Start and Stop comparator selection. Specific comparator, e.g. Zero-Crossing amplifier, is combined to combined to the stop channel enabled using C_COMPSEL_SEL bit and writing selected C_COMPSEL_SEL value.
             /// </summary> 
             C_COMPSEL_SEL = 0x00008000,
+            None = 0,
             /// <summary>
             /// (bit 30) - SE_Enable defines mode of operation of US Bridge. Low level to drive the bridge in fully differential mode.
             /// </summary> 
@@ -429,6 +430,7 @@ namespace TelneVia.Devices.Ufc2
             /// (bit 26) - Transducer Capacitance Measurement
             /// </summary>
             C_TX_CAP_MODE = 0x04000000,
+            None = 0,
             /// <summary>
             /// (bit 27) - Ultrasound Decoubling Capacitor Measurement.
             /// </summary>
@@ -681,6 +683,7 @@ namespace TelneVia.Devices.Ufc2
             USM_bundle_8 = 0x4,
             USM_bundle_10 = 0x5,
             USM_bundle_12 = 0x6,
+            One_Measurement_Cycle = USM_bundle_1,
             USM_bundle_012 = 0x7
         }
         public enum C_USM_PAUSE_TSEL
@@ -699,6 +702,7 @@ namespace TelneVia.Devices.Ufc2
             Cyclic_PW_disabled = 0x0,
             Cyclic_PW_disabled1 = 0x1,
             Cyclic_PW_enabled = 0x2,
+            Pulse_width_disabled = Cyclic_PW_disabled,
             Cyclic_Double_PW_enabled = 0x3
         }
         public enum C_USM_RATE
@@ -772,6 +776,7 @@ namespace TelneVia.Devices.Ufc2
             CR_USM_RCV_INIT = 0xaf,
             CR_USM_HIT_CTRL = 0xb0,
             CR_USM_WVM = 0xb1,
+            Configuration = CR_FRU_IFH,
             CR_USM_MASK_HR_WIN = 0xb2
         }
 
@@ -783,6 +788,9 @@ namespace TelneVia.Devices.Ufc2
             EC_HCC_REQ = 0x20,
             EC_VCCM_REQ = 0x10,
             EC_ZCC_REQ = 0x8,
+            TemperatureMeasureRequest = EC_TM_REQ,
+            OpCycleCounterReset = 1,
+            OpCycleStart = 2,
             EC_USM_REQ = 0x4
         }
         [Flags]
@@ -893,6 +901,7 @@ namespace TelneVia.Devices.Ufc2
             /// (Bit 10) - Upstream Measurement Timeout Error Enable
             /// </summary>
             C_EF_EN_USM_UP_TMO = 0x0400,
+            None = 0,
             /// <summary>
             /// (Bit 11) - Downstream Measurement Timeout Error Enable
             /// </summary>
@@ -902,6 +911,7 @@ namespace TelneVia.Devices.Ufc2
         [Flags]
         public enum FBGHighResolutionControlFlags : uint
         {
+            None = 0,
             /// <summary>
             /// (Bit 24) - FreqBasedGas High Resolution Calibration Mode. This bit works in conjunction with the C_FBG_HR_CLB_SEL bits.
             /// </summary>
@@ -910,6 +920,7 @@ namespace TelneVia.Devices.Ufc2
         [Flags]
         public enum FBGMainControlFlags : uint
         {
+            None = 0,
             /// <summary>
             /// (bit 0)     FreqBasedGas Calibration Select\nFreqBasedGas is enabled if C_FBG_SEL bit is activated using TM 0xFF framed with TM_PM_REQ.
             /// </summary>
@@ -925,6 +936,18 @@ namespace TelneVia.Devices.Ufc2
             EC_CMF_CLR = 0x4,
             EC_CLEAR_ALL = EC_FES_CLR | EC_EF_CLR | EC_IF_CLR | EC_CMF_CLR,
             EC_CLEAR_Error_Flags = EC_EF_CLR | EC_IF_CLR | EC_CMF_CLR,
+            None = EC_DUMMY,
+            C_mf_use_blnk = 1,
+            C_mf_use_err = 2,
+            ClearCommunicationErrorLossSignaled = EC_CMF_CLR,
+            ClearInterruptNotification = EC_IF_CLR,
+            ClearFrontendErrorNotification = EC_FES_CLR,
+            ClearFrontendNotification = EC_EF_CLR,
+            ClearAll = EC_CLEAR_ALL,
+            CommunicationPollStatusWriteClear = EC_CMF_CLR,
+            InterruptStatusWriteClear = EC_IF_CLR,
+            FrontendErrorStatusWriteClear = EC_FES_CLR,
+            FrontendStatusWriteClear = EC_EF_CLR,
             EC_DUMMY = 0
         }
         [Flags]
@@ -935,6 +958,17 @@ namespace TelneVia.Devices.Ufc2
             RC_FES_RD = 0x10,
             RC_IF_RD = 0x8,
             RC_CMF_RD = 0x4,
+            ReadCommunicationStatusRegister = RC_CMF_RD,
+            CommunicationPollStatusRead = RC_CMF_RD,
+            ReadInterruptStatusRegister = RC_IF_RD,
+            InterruptStatusRead = RC_IF_RD,
+            ReadFrontEndErrorStatusRegister = RC_FES_RD,
+            FrontendErrorStatusRead = RC_FES_RD,
+            ReadFrontendStatus = RC_EF_RD,
+            FrontendStatusRead = RC_EF_RD,
+            ReadFullSystemStatus = RC_SSF_RD,
+            SystemStatusRead = RC_SSF_RD,
+            ReadAll = RC_READ_ALL,
             RC_READ_ALL = RC_EF_RD | RC_FES_RD | RC_IF_RD | RC_CMF_RD
         }
         public enum FlowRateUnits : uint
@@ -951,6 +985,7 @@ namespace TelneVia.Devices.Ufc2
             C_TM_SQC_NO = 0x10000,
             C_HF_SERIAL = 0x80000,
             C_HF_CALIB_MODE = 0x40000000,
+            None = 0,
             C_HF_DCO_ENA = 0x80000000
         }
 
@@ -1025,6 +1060,7 @@ namespace TelneVia.Devices.Ufc2
         [Flags]
         public enum GeneralPurposeControlFlags : uint
         {
+            None = 0,
             /// <summary>
             /// (Bit 16) - MISO High Z when SPI Mode 00. If set MISO only will be set to HighZ using SPI Polling Mode to 00. In Calibration Mode or SBM-Mode MISO will behave according to Data availability.
             /// </summary>

@@ -75,7 +75,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
             PicoProgInfo = new PicoProgInfo();
             PicoProgInfo.Reset();
             PicoProgInfo.FirmwarePath = Utils.getAbsolutePathFromRelative("PicoProgFW_UFC2_v01.hex");
-            SharedDeviceManager.FirmwarePath = PicoProgInfo.FirmwarePath;
+            Devices.Ufc2.Ufc2.SharedDeviceManager.FirmwarePath = PicoProgInfo.FirmwarePath;
 
             // measure mode update timer
             timerMeasurement.Interval = MeasurementUpdateInterval;
@@ -490,7 +490,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                 timerCheckCommunication.Stop();
                 timerCheckIoInterfaceType.Stop();
 
-                var useExternalTimer = timerMode != MeasurementTimerMode.External;
+                var useExternalTimer = timerMode != MeasurementTimerMode.Manual;
                 var useInternalTimerHighPerformance = timerMode == MeasurementTimerMode.InternalHighPerformance;
 
                 try

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 using TelneVia.Ufc2DemoSoftware.Services.Interfaces;
 using TelneVia.Ufc2DemoSoftware.Models;
@@ -26,6 +27,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
             }
             protected set
             {
+                if (deviceInterface != null) deviceInterface.PropertyChanged -= DeviceInterface_PropertyChanged;
                 if (SetProperty(ref deviceInterface, value))
                 {
                     WriteConfigCommand.RaiseCanExecuteChangedDispatched();
@@ -36,6 +38,8 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                     ReloadVccCommand.RaiseCanExecuteChangedDispatched();
                     OnPropertyChanged(nameof(SelectedDevice));
                 }
+                if (deviceInterface != null) deviceInterface.PropertyChanged += DeviceInterface_PropertyChanged;
+                UpdateMeasureModeStatus();
             }
         }
 
@@ -112,6 +116,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             DeviceService.DeviceChanged -= this.OnDeviceChanged;
             DeviceService.MeasurementStateChanged -= this.OnMeasurementStateChanged;
+            if (deviceInterface != null) deviceInterface.PropertyChanged -= DeviceInterface_PropertyChanged;
         }
 
         protected virtual void OnDeviceChanged(object sender, EventArgs e)
@@ -122,6 +127,15 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         protected virtual void OnMeasurementStateChanged(object sender, EventArgs e)
         {
             IsMeasuring = DeviceService.GetIsMeasuring();
+            UpdateMeasureModeStatus();
+        }
+
+        private void DeviceInterface_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(Ufc2.Status))
+            {
+                UpdateMeasureModeStatus();
+            }
         }
 
         private void ExecuteReinitializeCommand()

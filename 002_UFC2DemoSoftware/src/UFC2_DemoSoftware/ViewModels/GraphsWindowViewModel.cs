@@ -77,7 +77,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                 if (SetProperty(ref syncX, value))
                 {
                     if (value)
-                        ForAllPlots(p => { ForAllPlots( q => { if(!p.Equals(q)) p.Plot.Axes.Link(q, horizontal: true, vertical: false); }); p.Plot.Axes.AutoScale(); p.Refresh(); } );
+                        ForAllPlots(p => { ForAllPlots( q => { if(!p.Equals(q)) p.Plot.Axes.Link(q.Plot, x: true, y: false); }); p.Plot.Axes.AutoScale(); p.Refresh(); } );
                     else
                         ForAllPlots(p => { p.Plot.Axes.UnlinkAll(); p.Refresh(); });
                 }

@@ -8,10 +8,8 @@ using System.Windows.Threading;
 using At2Tools.Data;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Io;
-using TelneVia.Common.Mvvm;
 using TelneVia.Common.Services.Interfaces;
 using TelneVia.Devices.Ufc2;
-using TelneVia.Devices.Ufc2.Controllers;
 using TelneVia.Ufc2DemoSoftware.Extensions;
 using TelneVia.Ufc2DemoSoftware.Extensions.NotificationServiceExtensions;
 using TelneVia.Ufc2DemoSoftware.Localization;
@@ -45,14 +43,14 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         public bool SimplyFlowCalculationEnable
         {
             get { return simplyFlowCalculationEnable; }
-            set { SetProperty(ref simplyFlowCalculationEnable, value); }
+            set { SetProperty(ref simplyFlowCalculationEnable, value); if (DeviceInterface != null) DeviceInterface.EnableSimpleFlowCalculation = value; }
         }
         private bool simplyFlowCalculationEnable;
 
         public uint TransducerDistance
         {
             get { return transducerDistance; }
-            set { SetProperty(ref transducerDistance, value); }
+            set { SetProperty(ref transducerDistance, value); if (DeviceInterface != null) DeviceInterface.TransducerDistance = value; }
         }
         private uint transducerDistance;
 
@@ -179,6 +177,14 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         }
         private DelegateCommand<string> saveConfigCommand;
 
+        public DelegateCommand ClearRecentConfigsCommand
+        {
+            get
+            {
+                return clearRecentConfigsCommand ?? (clearRecentConfigsCommand = new DelegateCommand(
+                    RecentConfigurationFiles.Clear));
+            }
+        }
         private DelegateCommand clearRecentConfigsCommand;
 
         public DelegateCommand<string> ChangeStoreDataFileCommand
@@ -243,6 +249,13 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         protected override void OnDeviceChanged(object sender, EventArgs e)
         {
             base.OnDeviceChanged(sender, e);
+
+            // the flow calculation settings hold for the new device too
+            if (DeviceInterface != null)
+            {
+                DeviceInterface.EnableSimpleFlowCalculation = SimplyFlowCalculationEnable;
+                DeviceInterface.TransducerDistance = TransducerDistance;
+            }
 
             LoadConfigCommand.RaiseCanExecuteChangedDispatched();
             SaveConfigCommand.RaiseCanExecuteChangedDispatched();
@@ -394,7 +407,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                     if (filePath != null && !string.IsNullOrWhiteSpace(filePath))
                     {
                         FileInfo info = new FileInfo(filePath);
-                        Process.Start(info.DirectoryName);
+                        Process.Start(new ProcessStartInfo(info.DirectoryName) { UseShellExecute = true });
                     }
                 }
                 catch (Exception x)

@@ -10,7 +10,7 @@ using At2Tools.Scheduling;
 using At2Tools.Shepherd.Logging;
 using TelneVia.Usb;
 
-namespace TelneVia.UltrasonicEvalSoftware.ViewModels
+namespace TelneVia.Ufc2DemoSoftware.ViewModels
 {
     /// <summary>
     /// The view model for the remote commands application window.

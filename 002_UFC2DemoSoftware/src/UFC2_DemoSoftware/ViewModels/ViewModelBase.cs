@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using At2Tools.Data;
-using At2Tools.Extensions;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Services.Interfaces;
 using TelneVia.Ufc2DemoSoftware.Models;

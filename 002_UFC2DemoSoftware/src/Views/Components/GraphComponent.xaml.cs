@@ -131,7 +131,7 @@ namespace TelneVia.Ufc2DemoSoftware.Views.Components
             {
                 plot.Menu = null;
                 plot.Plot.Grid.YAxis = plot.Plot.Axes.Right;
-                plot.Plot.Axes.Left.RemoveTickGenerator();
+                plot.Plot.Axes.Left.TickGenerator = new ScottPlot.TickGenerators.EmptyTickGenerator();
                 plot.Plot.Axes.SetLimitsX(0, 200);
                 plot.Refresh();
             }

@@ -8,10 +8,8 @@ using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using At2Tools.Shepherd.Config;
 using TelneVia.Common.Services.Interfaces;
-using TelneVia.Common.Utilities;
 using TelneVia.Ufc2DemoSoftware.ViewModels;
 using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
-using TelneVia.Ufc2DemoSoftware.Views.Interfaces;
 
 
 namespace TelneVia.Ufc2DemoSoftware.Views.Windows

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Security.Cryptography;
 using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
-using TelneVia.Ufc2DemoSoftware.Views.Interfaces;
 
 
 namespace TelneVia.Ufc2DemoSoftware.Views.Windows

@@ -7,7 +7,6 @@ using TelneVia.Devices.Ufc2;
 using TelneVia.Ufc2DemoSoftware.Services.Interfaces;
 using TelneVia.Ufc2DemoSoftware.ViewModels;
 using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
-using TelneVia.Ufc2DemoSoftware.Views.Interfaces;
 
 
 namespace TelneVia.Ufc2DemoSoftware.Views.Windows

@@ -1,6 +1,5 @@
 using System.Windows;
 using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
-using TelneVia.Ufc2DemoSoftware.Views.Interfaces;
 
 
 namespace TelneVia.Ufc2DemoSoftware.Views.Windows

@@ -1,7 +1,6 @@
 using System.Windows;
 using TelneVia.Ufc2DemoSoftware.Services.Interfaces;
 using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
-using TelneVia.Ufc2DemoSoftware.Views.Interfaces;
 
 
 namespace TelneVia.Ufc2DemoSoftware.Views.Windows
