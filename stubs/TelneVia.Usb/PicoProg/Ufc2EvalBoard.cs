@@ -71,7 +71,7 @@ namespace TelneVia.Usb.PicoProg
                 switch (word & OpcodeMask)
                 {
                     case RC_RAA_WR:
-                        for (int i = 0; i + 4 <= data.Length; i += 4)
+                        for (int i = 0; data != null && i + 4 <= data.Length; i += 4)
                             ram[param + i / 4] = data.ToUInt32(i);
                         break;
                     case RC_FRU_CLR:

@@ -347,6 +347,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                 try
                 {
                     DeviceInterface.SystemReset();
+                    ReloadSystemStatus();
                 }
                 catch (TelneViaUsbException ex)
                 {
@@ -527,6 +528,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                 {
                     timerMeasurement.Stop();
                     DeviceInterface.StopMeasurement();
+                    ReloadSystemStatus();
                 }
                 catch (TelneViaUsbException ex)
                 {
@@ -697,6 +699,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                 try
                 {
                     DeviceInterface.Invoke(param, 100);
+                    ReloadSystemStatus();
                 }
                 catch (TelneViaUsbException ex)
                 {
