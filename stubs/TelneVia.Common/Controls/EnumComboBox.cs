@@ -1,12 +1,13 @@
 // Stand-in for TelneVia.Common.Controls.EnumComboBox of the maker's TelneVia.Common library (not available anywhere).
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace TelneVia.Common.Controls
 {
     /// <summary>
-    /// A combo box offering the values of <see cref="EnumType"/>; the chosen value is its SelectedItem.
+    /// A combo box offering the values of <see cref="EnumType"/> (each once, whatever its aliases); the chosen value is its SelectedItem.
     /// </summary>
     public class EnumComboBox : ComboBox
     {
@@ -22,7 +23,7 @@ namespace TelneVia.Common.Controls
         private static void OnEnumTypeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var enumType = (Type)e.NewValue;
-            ((EnumComboBox)sender).ItemsSource = enumType == null ? null : Enum.GetValues(enumType);
+            ((EnumComboBox)sender).ItemsSource = enumType == null ? null : Enum.GetValues(enumType).Cast<object>().Distinct().ToList();
         }
     }
 }
