@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using TelneVia.Ufc2DemoSoftware.ViewModels.Interfaces;
 using TelneVia.Ufc2DemoSoftware.Services.Interfaces;
 
@@ -9,6 +10,7 @@ using At2Tools.Shepherd.Logging;
 using TelneVia.Ufc2DemoSoftware.Extensions.NotificationServiceExtensions;
 using TelneVia.Usb;
 using TelneVia.Devices.Ufc2;
+using TelneVia.Ufc2DemoSoftware.Models;
 
 namespace TelneVia.Ufc2DemoSoftware.ViewModels
 {
@@ -31,10 +33,66 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         public byte Address { get => address; set => SetProperty(ref address, value); }
 
         private uint writeValue;
-        public uint WriteValue { get => writeValue; set => SetProperty(ref writeValue, value); }
+        public uint WriteValue
+        {
+            get => writeValue;
+            set
+            {
+                SetProperty(ref writeValue, value);
+                OnPropertyChanged(nameof(WriteValueText));
+            }
+        }
 
         private byte[] readData;
-        public byte[] ReadData { get => readData; set => SetProperty(ref readData, value); }
+        public byte[] ReadData
+        {
+            get => readData;
+            set
+            {
+                SetProperty(ref readData, value);
+                OnPropertyChanged(nameof(ReadDataText));
+            }
+        }
+
+        private NumericInputFormat addressFormat = NumericInputFormat.Hexadecimal;
+        public NumericInputFormat AddressFormat
+        {
+            get => addressFormat;
+            set
+            {
+                SetProperty(ref addressFormat, value);
+                OnPropertyChanged(nameof(AddressText));
+            }
+        }
+
+        private NumericInputFormat readFormat = NumericInputFormat.Hexadecimal;
+        public NumericInputFormat ReadFormat
+        {
+            get => readFormat;
+            set
+            {
+                SetProperty(ref readFormat, value);
+                OnPropertyChanged(nameof(ReadDataText));
+            }
+        }
+
+        private NumericInputFormat writeFormat = NumericInputFormat.Hexadecimal;
+        public NumericInputFormat WriteFormat
+        {
+            get => writeFormat;
+            set
+            {
+                SetProperty(ref writeFormat, value);
+                OnPropertyChanged(nameof(WriteValueText));
+            }
+        }
+
+        // a text that is no number in the chosen format throws: the binding refuses it and the last good value stays
+        public string AddressText { get => ToText(Address, AddressFormat, 2); set => Address = byte.Parse(value, ToNumberStyles(AddressFormat)); }
+
+        public string WriteValueText { get => ToText(WriteValue, WriteFormat, 8); set => WriteValue = uint.Parse(value, ToNumberStyles(WriteFormat)); }
+
+        public string ReadDataText => ReadData == null ? string.Empty : ToText(ReadData.ToUInt32(), ReadFormat, 8);
 
         private uint status;
         public uint Status { get => status; set => SetProperty(ref status, value); }
@@ -72,6 +130,10 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
             WriteRamCommand.RaiseCanExecuteChangedDispatched();
         }
 
+
+        private static NumberStyles ToNumberStyles(NumericInputFormat format) => format == NumericInputFormat.Hexadecimal ? NumberStyles.HexNumber : NumberStyles.Integer;
+
+        private static string ToText(uint value, NumericInputFormat format, int hexDigits) => format == NumericInputFormat.Hexadecimal ? value.ToString("X" + hexDigits) : value.ToString();
 
         private void ExecuteReadRamCommand()
         {

@@ -8,4 +8,10 @@ public interface IRamMemoryWindowViewModel
     DelegateCommand ReadRamCommand { get; }
 
     DelegateCommand WriteRamCommand { get; }
+
+    NumericInputFormat AddressFormat { get; set; }
+
+    NumericInputFormat ReadFormat { get; set; }
+
+    NumericInputFormat WriteFormat { get; set; }
 }
