@@ -85,12 +85,17 @@ namespace TelneVia.Devices.Ufc2.Tests
             device.LoadConfig(WriteCfg(CfgWords));
             device.WriteConfig();
             Assert.False(device.ConfigurationDirty);
+            // a number, an enum and a flag, as the configuration pages of the main window set them
             device.ConfigurationRegister.C_TOF_HIT_NO = 7;
             Assert.True(device.ConfigurationDirty);
+            device.ConfigurationRegister.FBGMainControl_C_FSPLITWID = C_FSPLITWID.Fire_Burst_Split_Width_5;
+            device.ConfigurationRegister.CR_FRU_IFH ^= InterruptHandlingFlags.C_IRQ_EN_TSC_TMO;
             device.WriteConfig();
             Assert.False(device.ConfigurationDirty);
             Assert.Equal(Bytes(Cfg(device).Take(19)), device.Read(0xA0, 76));
             Assert.Equal(CfgWords[16] & ~0x3Fu | 7, Ram(device, 0xB0));
+            Assert.Equal(CfgWords[11] & ~(7u << 19) | 5u << 19, Ram(device, 0xAB));
+            Assert.Equal(CfgWords[0] ^ 0x40u, Ram(device, 0xA0));
         }
 
         [Fact]
