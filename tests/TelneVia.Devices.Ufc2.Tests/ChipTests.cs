@@ -64,6 +64,12 @@ namespace TelneVia.Devices.Ufc2.Tests
             Assert.Equal((UltrasonicHitControlFlags)(CfgWords[16] & 0xC0), registers.CR_USM_HIT_CTRL);
             Assert.Equal(CfgWords[18].GetBitRange(31, 16), registers.C_USM_MASK_HR_WIN_DN);
             Assert.True(device.ConfigurationDirty);
+            Assert.Equal(((DebugAndTestRegisterFlags)CfgWords[19]).ClearUnusedFlags(), device.SpecialRegister.SHR_RCC);
+            Assert.Equal(((DebugAndTestRegister1Flags)CfgWords[20]).ClearUnusedFlags(), device.SpecialRegister.SHR_DEBUG);
+
+            // one byte written into the buffer: the least significant byte of CR_MCT (0xA5)
+            registers.buffer.SetByte(0x5A, 0xA5 * 4 + 3);
+            Assert.Equal(CfgWords[5] & 0xF00u | 0x5A, registers.C_MCYCLE_TIME);
         }
 
         [Fact]
@@ -151,6 +157,11 @@ namespace TelneVia.Devices.Ufc2.Tests
             var ram = new ConfigurationRegisterMemory(device, new MemoryDataBuffer(0xFF));
             ram.Reload();
             Assert.Equal(CfgWords[10].GetBitRange(29, 20), ram.C_ZCD_LVL);
+
+            // a register memory made over a buffer that holds words keeps them
+            var copy = new ConfigurationRegisterMemory(device, ram.buffer);
+            Assert.Equal(CfgWords.Take(19), Enumerable.Range(0xA0, 19).Select(a => copy.buffer.Get((ushort)a)));
+            Assert.Equal(CfgWords.Take(19), copy.UiData.Select(u => u.Value));
 
             // as UiRamRegisterPair.CopyFromRamToUi
             ram.GetType().GetMethods().Where(m => m.Name == "CopyDataFromThisTo")

@@ -17,6 +17,6 @@ public class EnumFlagToBoolInvertableConverter : EnumFlagToBoolConverter
 
     public override object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)
     {
-        return base.ConvertBack(value, targetTypes, parameter, culture);
+        return base.ConvertBack(Invert && value is bool b ? !b : value, targetTypes, parameter, culture);
     }
 }

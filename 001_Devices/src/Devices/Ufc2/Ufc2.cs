@@ -46,7 +46,7 @@ namespace TelneVia.Devices.Ufc2
 
                 if (this.device.ConfigurationRegister.UltrasonicProcessing_C_USM_MHIT_BATCH == C_USM_MHIT_BATCH.One_Measurement_Cycle)
                 {
-                    ReadCombinedDeviceStatus(data);
+                    ReadCombinedDeviceStatus(data, this.device.PicoProgInterface.Type);
                     ReadBundle(data, offset);
                     ReadTOF(data);
                     ReadTemparature(data);
@@ -55,7 +55,7 @@ namespace TelneVia.Devices.Ufc2
                 }
                 else
                 {
-                    ReadCombinedDeviceStatus(data);
+                    ReadCombinedDeviceStatus(data, this.device.PicoProgInterface.Type);
                     uint BatchBundleCount = 2;
                     switch (this.device.ConfigurationRegister.UltrasonicProcessing_C_USM_MHIT_BATCH)
                     {
@@ -665,9 +665,12 @@ namespace TelneVia.Devices.Ufc2
             {
                 this.memory = memory;
                 this.dataindex = dataindex;
+                disableDataChanged = true;
                 Address = address;
                 Name = name;
                 DisplayName = displayname;
+                ReadMemory();
+                disableDataChanged = false;
                 memory.PropertyChanged += Memory_PropertyChanged;
             }
 

@@ -57,7 +57,7 @@ namespace TelneVia.Devices.Ufc2
                 {
                     Index = index; Length = len;
                     // generate read memory range accessed by this address range
-                    range = Enumerable.Range(Address, Length / 4);
+                    range = Enumerable.Range(Address, (Index + Length + 3) / 4 - Address);
                 }
 
                 public bool Contains(ushort addr) { return this.range.Contains(addr); }
@@ -85,7 +85,7 @@ namespace TelneVia.Devices.Ufc2
             public uint Get(ushort addr)
             {
                 int index = addr * 4;
-                if (index > data.Length)
+                if (index >= data.Length)
                     throw new ArgumentException("Invalid addr");
                 return data.ToUInt32(index);
             }
@@ -125,11 +125,11 @@ namespace TelneVia.Devices.Ufc2
             }
             public void Set(uint value, ConfigurationRegisterAddress addr)
             {
-                data.InsertBytes(value, (ushort)addr * 4);
+                this.Set(value, (ushort)addr);
             }
             public void Set(uint value, SpecialRegisterAddress addr)
             {
-                data.InsertBytes(value, (ushort)addr * 4);
+                this.Set(value, (ushort)addr);
             }
 
             public void SetByte(byte value, int index)
@@ -300,14 +300,14 @@ namespace TelneVia.Devices.Ufc2
                     return;
                 if (args.Contains(SpecialRegisterAddress.SHR_RCC))
                 {
-                    buffer.GetBytes(SpecialRegisterAddress.SHR_RCC, 4).ToEnum<DebugAndTestRegisterFlags>().ClearUnusedFlags();
+                    this.SHR_RCC = buffer.GetBytes(SpecialRegisterAddress.SHR_RCC, 4).ToEnum<DebugAndTestRegisterFlags>().ClearUnusedFlags();
                     uint shr_rcc = buffer.Get(SpecialRegisterAddress.SHR_RCC);
                     this.T_INSEL_DEC = shr_rcc.GetBitRange(14, 11);
                     this.C_TST_STM = shr_rcc.GetBitRange(20, 16);
                 }
                 if (args.Contains(SpecialRegisterAddress.SHR_DEBUG))
                 {
-                    buffer.GetBytes(SpecialRegisterAddress.SHR_DEBUG, 4)
+                    this.SHR_DEBUG = buffer.GetBytes(SpecialRegisterAddress.SHR_DEBUG, 4)
                         .ToEnum<DebugAndTestRegister1Flags>().ClearUnusedFlags();
                     uint shr_rcc = buffer.Get(SpecialRegisterAddress.SHR_DEBUG);
                     this.T_PMU_TST_SEL = shr_rcc.GetBitRange(5, 3);
@@ -326,7 +326,7 @@ namespace TelneVia.Devices.Ufc2
                 }
                 if (args.Contains(SpecialRegisterAddress.TDC_HM_GRAY1))
                 {
-                    buffer.GetBytes(SpecialRegisterAddress.TDC_HM_GRAY1, 4)
+                    this.SR_TDC_GRAY = buffer.GetBytes(SpecialRegisterAddress.TDC_HM_GRAY1, 4)
                         .ToEnum<TDCGrayCountFlags>().ClearUnusedFlags();
                     uint tdc_hmg = buffer.Get(SpecialRegisterAddress.TDC_HM_GRAY1);
                     this.TDC_HM_GRAY1 = tdc_hmg.GetBitRange(12, 0);

@@ -98,7 +98,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                         if (DeviceInterface.PicoProgInterface is PicoProgLite picoProgLite)
                         {
                             var ioInterface = picoProgLite.ReadActiveInterface(false);
-                            if (ioInterface is IoInterfaceType.NotConnected or IoInterfaceType.ErrorMultipleModes)
+                            if (ioInterface is not (IoInterfaceType.NotConnected or IoInterfaceType.ErrorMultipleModes))
                             {
                                 isNotifiedInvalidIoInterface = false;
                             }
@@ -210,6 +210,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                     catch (TelneViaUsbException ex)
                     {
                         Log.Exception(ex);
+                        PicoProgInfo.IsInitialized = false;
                         NotificationService.Error(
                             string.Format(Strings.ErrorPicoProgFirmwareDownloadFailedMessage, PicoProgInfo.FirmwarePath),
                             $"{Strings.ErrorPicoProgFirmwareDownloadFailedTitle} (Code: {ex.Code})"
@@ -218,6 +219,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                     catch (Exception ex)
                     {
                         Log.Exception(ex);
+                        PicoProgInfo.IsInitialized = false;
                         NotificationService.Error(
                             string.Format(Strings.ErrorPicoProgFirmwareDownloadFailedMessage, PicoProgInfo.FirmwarePath),
                             Strings.ErrorPicoProgFirmwareDownloadFailedTitle
@@ -500,6 +502,10 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                     if (!DeviceInterface.SetupMeasurement(false))
                     {
                         NotificationService.Error(Strings.DialogSetupMeasurement, "Error");
+                        if (IsPicoProgLite)
+                        {
+                            timerCheckIoInterfaceType.Start();
+                        }
                         return;
                     }
 
@@ -517,6 +523,11 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                     Log.Exception(ex);
                 }
                 IsMeasuring = DeviceInterface.MeasurementIsRunning;
+
+                if (!IsMeasuring && IsPicoProgLite)
+                {
+                    timerCheckIoInterfaceType.Start();
+                }
             }
         }
 

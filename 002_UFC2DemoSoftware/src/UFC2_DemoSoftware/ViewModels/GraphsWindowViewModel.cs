@@ -124,6 +124,8 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         public override void Dispose()
         {
             DataCacheService.DataBuffersChanged -= OnDataBuffersChanged;
+            UpdatePlotsTimer.Dispose();
+            base.Dispose();
         }
 
         protected override void OnDeviceChanged(object sender, EventArgs e)

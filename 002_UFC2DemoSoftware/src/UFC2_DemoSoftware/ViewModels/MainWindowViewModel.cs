@@ -296,6 +296,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                             try
                             {
                                 DeviceService.LoadConfig(path);
+                                FileSystemService.AddRecentConfigurationFile(path, At2Tools.Shepherd.Config.Settings.MaxRecentConfigs);
                             }
                             catch (TelneViaUsbException x)
                             {
@@ -308,7 +309,10 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                                 NotificationService.Exception(x);
                             }
                         }
-                        FileSystemService.AddRecentConfigurationFile(path, At2Tools.Shepherd.Config.Settings.MaxRecentConfigs);
+                        else
+                        {
+                            NotificationService.UsbException(new TelneViaUsbException(TelneViaUsbException.ErrorCode.WrongFileFormat));
+                        }
                     }
                     else
                     {

@@ -42,7 +42,7 @@ namespace TelneVia.Ufc2DemoSoftware.Models
         public void AddToPlot(WpfPlot plot)
         {
             if(plot is not null) {
-                if (Data is not null) plot.Plot.Remove(Data);
+                if (Data is not null) { plot.Plot.Remove(Data); plot.Plot.Axes.Remove(Data.Axes.YAxis); }
                 
                 Data = plot.Plot.Add.DataLogger();
                 Data.LegendText = Name;

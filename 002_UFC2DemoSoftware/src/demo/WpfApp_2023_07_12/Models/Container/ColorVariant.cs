@@ -16,9 +16,9 @@ namespace TelneVia.Ufc2DemoSoftware.Models
 
         public ColorVariant(string variantText, Color color)
         {
+            Color = color;
             if (int.TryParse(variantText, out int variant)) {
                 Variant = variant;
-                Color = color;
             }
         }
     }
