@@ -252,9 +252,9 @@ namespace TelneVia.Devices.Ufc2
                     ((ushort)item).ToString("X2"));
             }
             content += string.Format(equal, buffer.Get(SpecialRegisterAddress.SHR_RCC).ToString("X8"), SpecialRegisterAddress.SHR_RCC.ToString(),
-                    ((ushort)222).ToString("X2"));
+                    ((ushort)SpecialRegisterAddress.SHR_RCC).ToString("X2"));
             content += string.Format(equal, buffer.Get(SpecialRegisterAddress.SHR_DEBUG).ToString("X8"), SpecialRegisterAddress.SHR_DEBUG.ToString(),
-                    ((ushort)223).ToString("X2"));
+                    ((ushort)SpecialRegisterAddress.SHR_DEBUG).ToString("X2"));
 
             System.IO.File.WriteAllText(path, content);
         }
@@ -278,8 +278,7 @@ namespace TelneVia.Devices.Ufc2
 
         public double HSClockFrequency()
         {
-            var buffer = Read(9, 4);
-            var m_CC_NUM = buffer.ToUInt32(0);
+            var m_CC_NUM = Read(9, 4).ToUInt32(0);
 
             this.HSCLKFREQ = m_CC_NUM / 8e6;
             return this.HSCLKFREQ;
@@ -333,10 +332,9 @@ namespace TelneVia.Devices.Ufc2
 
         public double DemonstratorBoardSupplyRead()
         {
-            var buffer = Read(0x08, 4);
-            var m_CC_NUM = buffer.ToUInt32(0).GetBitRange(15, 0);
+            var m_SUPPLY_NUM = Read(0x08, 4).ToUInt32(0).GetBitRange(15, 0);
 
-            this.DemonstratorBoardSupply = (double)m_CC_NUM * 2.93d * 1.4d / 1024d;
+            this.DemonstratorBoardSupply = m_SUPPLY_NUM * 2.93d * 1.4d / 1024d;
             return this.DemonstratorBoardSupply;
         }
 
@@ -384,10 +382,9 @@ namespace TelneVia.Devices.Ufc2
 
         public bool SetupMeasurement(bool force)
         {
-            var buffer = Read(0xA5, 4);
-            var m_CTASK_STAT_CSTAT = buffer.ToUInt32(0).GetBitRange(15, 15);
+            var m_C_MCT_EN = Read((ushort)ConfigurationRegisterAddress.CR_MCT, 4).ToUInt32(0).GetBitRange(15, 15);
 
-            if (m_CTASK_STAT_CSTAT == 0 | this.ConfigurationDirty)
+            if (m_C_MCT_EN == 0 | this.ConfigurationDirty)
             {
                 Invoke(MeasureModeControlParams.None, 100);
                 return false;
@@ -414,21 +411,21 @@ namespace TelneVia.Devices.Ufc2
 
         public override int StartMeasurement(bool updateInternal = false, int targetInterval = 1000, bool highAccruacy = false)
         {
-            uint m_USM_BATCH = Read(0xAA, 4).ToUInt32(0).GetBitRange(15, 13);
-            uint m_USM_TOF_MULTIHIT_START = Read(0xB0, 4).ToUInt32(0).GetBitRange(5, 0);
-            uint m_USM_MHIT_BATCH = Read(0xA6, 4).ToUInt32(0).GetBitRange(25, 16);
+            uint m_C_USM_MHIT_BATCH = Read((ushort)ConfigurationRegisterAddress.CR_USM_PROC, 4).ToUInt32(0).GetBitRange(15, 13);
+            uint m_C_TOF_HIT_NO = Read((ushort)ConfigurationRegisterAddress.CR_USM_HIT_CTRL, 4).ToUInt32(0).GetBitRange(5, 0);
+            uint m_C_TM_RATE = Read((ushort)ConfigurationRegisterAddress.CR_MRG, 4).ToUInt32(0).GetBitRange(25, 16);
 
             FlaggedError = SimpleStatus.None;
 
             if (pp is PicoProgLite p)
             {
-                if (m_USM_BATCH != 0)
+                if (m_C_USM_MHIT_BATCH != 0)
                     p.EnableReadModeBatchCycle();
-                else if (m_USM_TOF_MULTIHIT_START == 0 && m_USM_MHIT_BATCH == 0)
+                else if (m_C_TOF_HIT_NO == 0 && m_C_TM_RATE == 0)
                     p.EnableReadModeSingleCycle_1();
-                else if (m_USM_TOF_MULTIHIT_START == 0 && m_USM_MHIT_BATCH > 0)
+                else if (m_C_TOF_HIT_NO == 0 && m_C_TM_RATE > 0)
                     p.EnableReadModeSingleCycle_2();
-                else if (m_USM_TOF_MULTIHIT_START > 0)
+                else if (m_C_TOF_HIT_NO > 0)
                     p.EnableReadModeSingleCycle_3();
                 else
                     this.pp.EnableReadMode();

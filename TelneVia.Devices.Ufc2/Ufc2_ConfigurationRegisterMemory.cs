@@ -90,7 +90,7 @@ namespace TelneVia.Devices.Ufc2
             public uint C_USM_MASK_HR_WIN_DN { get => _C_USM_MASK_HR_WIN_DN; set => SetProperty(ref _C_USM_MASK_HR_WIN_DN, value); }
             public bool IsDirty { get => _dirty; internal set => SetProperty(ref _dirty, value); }
 
-            public ConfigurationRegisterMemory(Ufc2 device, MemoryDataBuffer buffer) : base(device, buffer, 160, 76)
+            public ConfigurationRegisterMemory(Ufc2 device, MemoryDataBuffer buffer) : base(device, buffer, (ushort)ConfigurationRegisterAddress.Configuration, 76)
             {
                 GenUiData();
                 buffer.PropertyChanged += Buffer_PropertyChanged;
@@ -105,7 +105,7 @@ namespace TelneVia.Devices.Ufc2
 
             internal override byte[] GenData()
             {
-                return buffer.GetBytes(ConfigurationRegisterAddress.Configuration, (int)length);
+                return buffer.GetBytes(ConfigurationRegisterAddress.Configuration, length);
             }
 
             public override void Commit()

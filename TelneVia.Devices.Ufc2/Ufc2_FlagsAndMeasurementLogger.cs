@@ -245,7 +245,7 @@ namespace TelneVia.Devices.Ufc2
             this.device = device;
             Name = "Ufc2";
             uuid = GenUuid();
-            FolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal).ToString(), "Ufc2 Demo Software");
+            FolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Ufc2 Demo Software");
         }
 
         private Ufc2 device;
@@ -377,7 +377,7 @@ namespace TelneVia.Devices.Ufc2
             List<string> row = new List<string>();
             System.DateTime currentDate = DateTime.Now;
 
-            row.Add(((double)new DateTimeOffset(currentDate).ToUnixTimeMilliseconds() / 1000d).ToString("G", Locale));
+            row.Add((new DateTimeOffset(currentDate).ToUnixTimeMilliseconds() / 1000d).ToString("G", Locale));
             row.Add(currentDate.ToString("yyyy-MM-ddTHH:mm:ss.fzzz ", Locale));
 
             if (this.ERR == true)

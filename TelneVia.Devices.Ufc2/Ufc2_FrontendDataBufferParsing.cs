@@ -144,8 +144,8 @@ namespace TelneVia.Devices.Ufc2
                     RawValue = data.ToUInt32(10);
 
                     CR_USM_PROC = data.ToEnum<UltrasonicProcessingFlags>(10).ClearUnusedFlags();
-                    C_USM_MHIT_BATCH=(C_USM_MHIT_BATCH)((int)data.ToUInt32(10).GetBitRange(15, 13));
-                    C_USM_PWD_MODE=(C_USM_PWD_MODE)((int)data.ToUInt32(10).GetBitRange(19, 18));
+                    C_USM_MHIT_BATCH=(C_USM_MHIT_BATCH)data.ToUInt32(10).GetBitRange(15, 13);
+                    C_USM_PWD_MODE=(C_USM_PWD_MODE)data.ToUInt32(10).GetBitRange(19, 18);
 
                     RawValue = data.ToUInt32(14);
                     C_TOF_HIT_NO = (RawValue).GetBitRange(5, 0);
@@ -163,13 +163,11 @@ namespace TelneVia.Devices.Ufc2
                 }
                 var HSC_CLOCK_PERIOD_NS = this.device.HS_CLOCK_PERIOD_NS;
                 var RelativeMeasurementsCalculation = this.device.RelativeAmplitudeCalculation;
-                var CR_USM_PROC = this.device.ConfigurationRegister.CR_USM_PROC;
-                bool AmplitudeCalculationIsNotActive = !CR_USM_PROC.HasFlag(UltrasonicProcessingFlags.C_USM_AM_MODE);
+                bool AmplitudeCalculationIsNotActive = !this.device.ConfigurationRegister.CR_USM_PROC.HasFlag(UltrasonicProcessingFlags.C_USM_AM_MODE);
 
             uint RawValue;
 
                 int curroffset = offset;
-                int i = offset;
                 double A1 = 0;
                 double A2 = 0;
                 double A3 = 0;
@@ -178,7 +176,7 @@ namespace TelneVia.Devices.Ufc2
                 double DN_A2 = 0;
                 double DN_A3 = 0;
                 
-                StatusFlags = data.ToEnum<USMFrontendStatusFlags>(i += 44).ClearUnusedFlags();
+                StatusFlags = data.ToEnum<USMFrontendStatusFlags>(offset + 44).ClearUnusedFlags();
 
                 var RM_FU_HCC = StatusFlags.HasFlag(USMFrontendStatusFlags.RM_FU_HCC);
                 var RM_FU_ZCC = StatusFlags.HasFlag(USMFrontendStatusFlags.RM_FU_ZCC);
@@ -392,7 +390,7 @@ namespace TelneVia.Devices.Ufc2
 
             internal void CalcDiff()
             {
-                for (UInt16 i = 0; i < 61; ++i)
+                for (UInt16 i = 0; i < TofHitItems; ++i)
                 {
                     TofDiff[i].Value = TofUp[i].Value - TofDown[i].Value;
                 }
@@ -470,9 +468,9 @@ namespace TelneVia.Devices.Ufc2
 
                 var TM2_GAIN = FormulasForCalculatedValues.TemperatureCalculation2(TM2_PORT1_TIME_DIF, TM2_PORT2_TIME_DIF,this.device.ConfigurationRegister.CR_FEP_MCTRL);
 
-                var C_TM_PORT_MODE = this.device.ConfigurationRegister.CR_FEP_MCTRL.HasFlag(FrontEndControlFlags.C_TM_PORT_NO);
+                var C_TM_PORT_NO = this.device.ConfigurationRegister.CR_FEP_MCTRL.HasFlag(FrontEndControlFlags.C_TM_PORT_NO);
 
-                if (!C_TM_PORT_MODE)
+                if (!C_TM_PORT_NO)
                 {
                     RM_TM1_PT2 = double.NaN;
                     RM_TM2_GAIN = double.NaN;
@@ -497,7 +495,7 @@ namespace TelneVia.Devices.Ufc2
                     RM_TM2_PT1 = TM1_PORT2_TIME_DIF;
                 }
 
-                if (!C_TM_PORT_MODE) { RM_TM2_PT2 = double.NaN; }
+                if (!C_TM_PORT_NO) { RM_TM2_PT2 = double.NaN; }
 
                 mi = 0;
 

@@ -108,13 +108,11 @@ namespace TelneVia.Devices.Ufc2
             }
             public byte[] GetBytes(ConfigurationRegisterAddress addr, int len = 4)
             {
-                int index = (ushort)addr * 4;
-                return GetBytes(index, len);
+                return GetBytes((ushort)addr * 4, len);
             }
             public byte[] GetBytes(SpecialRegisterAddress addr, int len = 4)
             {
-                int index = (ushort)addr * 4;
-                return GetBytes(index, len);
+                return GetBytes((ushort)addr * 4, len);
             }
             public void Set(uint value, ushort addr)
             {
@@ -309,9 +307,9 @@ namespace TelneVia.Devices.Ufc2
                 {
                     this.SHR_DEBUG = buffer.GetBytes(SpecialRegisterAddress.SHR_DEBUG, 4)
                         .ToEnum<DebugAndTestRegister1Flags>().ClearUnusedFlags();
-                    uint shr_rcc = buffer.Get(SpecialRegisterAddress.SHR_DEBUG);
-                    this.T_PMU_TST_SEL = shr_rcc.GetBitRange(5, 3);
-                    this.T_ZCD_TSTSEL = shr_rcc.GetBitRange(11, 9);
+                    uint shr_debug = buffer.Get(SpecialRegisterAddress.SHR_DEBUG);
+                    this.T_PMU_TST_SEL = shr_debug.GetBitRange(5, 3);
+                    this.T_ZCD_TSTSEL = shr_debug.GetBitRange(11, 9);
                 }
                 // datasheet defines: applies both for fine reg. 1 and fine reg. 2
                 if (args.Contains(SpecialRegisterAddress.TDC_HM_FINE1))
