@@ -15,8 +15,8 @@ public class EnumFlagToBoolInvertableConverter : EnumFlagToBoolConverter
         return Invert ? !ret : ret;
     }
 
-    public override object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)
+    public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        return base.ConvertBack(Invert && value is bool b ? !b : value, targetTypes, parameter, culture);
+        return base.ConvertBack(Invert && value is bool b ? !b : value, targetType, parameter, culture);
     }
 }

@@ -29,7 +29,7 @@ public class EnumItemToLocalizedTextConverter : IValueConverter
         return Binding.DoNothing;
     }
 
-    public object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
         return Binding.DoNothing;
     }

@@ -26,7 +26,7 @@ namespace TelneVia.Ufc2DemoSoftware.Models
         public bool IsRunning { get; private set; }
         public bool IsEnabled { get; set; } = true;
 
-        protected readonly object bufferSemaphore = new object();
+        protected readonly object bufferLock = new object();
 
         private INotifyPropertyChanged target;
         private string property;
@@ -91,7 +91,7 @@ namespace TelneVia.Ufc2DemoSoftware.Models
         {
             bool updated = false;
 
-            lock (bufferSemaphore)
+            lock (bufferLock)
             {
                 PropertyInfo source = target.GetType().GetProperty(property);
                 if (source != null && data is not null)
@@ -99,8 +99,7 @@ namespace TelneVia.Ufc2DemoSoftware.Models
                     // instead of circular buffer, just clear the data
                     if (data.Data.Coordinates.Count >= bufferSize) data.Clear();
 
-                    double val = (double)source.GetValue(target);
-                    data.Add(val);
+                    data.Add((double)source.GetValue(target));
                     updated = true;
                 }
             }

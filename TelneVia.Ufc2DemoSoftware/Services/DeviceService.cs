@@ -79,17 +79,17 @@ namespace TelneVia.Ufc2DemoSoftware.Services
 
             // measure mode update timer
             timerMeasurement.Interval = MeasurementUpdateInterval;
-            timerMeasurement.Tick += new((s, e) => DeviceInterface?.MeasurementUpdate());
+            timerMeasurement.Tick += (s, e) => DeviceInterface?.MeasurementUpdate();
 
             // check existing communication
             timerCheckCommunication.Interval = TimeSpan.FromMilliseconds(1000);
-            timerCheckCommunication.Tick += new((s, e) =>
+            timerCheckCommunication.Tick += (s, e) =>
             {
-            });
+            };
 
             // check IO interface type
             timerCheckIoInterfaceType.Interval = TimeSpan.FromMilliseconds(3000);
-            timerCheckIoInterfaceType.Tick += new((s, e) =>
+            timerCheckIoInterfaceType.Tick += (s, e) =>
             {
                 if ( IsInitialized && DeviceInterface != null && !IsMeasuring && IsPicoProgLite)
                 {
@@ -117,7 +117,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                         Log.Exception(ex);
                     }
                 }
-            });
+            };
         }
 
         /* Initialize()
@@ -127,7 +127,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
         public virtual void Initialize()
         {
             Devices.Ufc2.Ufc2.SharedDeviceManager.AutoRemoveZombies = true;
-            Devices.Ufc2.Ufc2.SharedDeviceManager.Devices.CollectionChanged += new(Devices_CollectionChanged);
+            Devices.Ufc2.Ufc2.SharedDeviceManager.Devices.CollectionChanged += Devices_CollectionChanged;
             SelectDeviceInterface(Devices.Ufc2.Ufc2.SharedDeviceManager.Devices.FirstOrDefault());
         }
 
@@ -372,8 +372,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                     DeviceInterface.Invoke(Ufc2.CycleTaskRequestParams.OpCycleCounterReset, 100);   // Clear any cycles
                     DeviceInterface.Invoke(Ufc2.CycleTaskRequestParams.OpCycleStart, 100);   // Clear any cycles
 
-                    var type = Ufc2.GetChipType(DeviceInterface.PicoProgInterface);
-                    PicoProgInfo.IsCommunicationOk = type is ChipType.TelneViaUfc2_Asic;
+                    PicoProgInfo.IsCommunicationOk = Ufc2.GetChipType(DeviceInterface.PicoProgInterface) is ChipType.TelneViaUfc2_Asic;
 
                     // refresh current SR values
                     DeviceInterface.DemonstratorBoardSupplyRead();
@@ -493,7 +492,7 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                 timerCheckCommunication.Stop();
                 timerCheckIoInterfaceType.Stop();
 
-                var useExternalTimer = timerMode != MeasurementTimerMode.Manual;
+                var useInternalTimer = timerMode != MeasurementTimerMode.Manual;
                 var useInternalTimerHighPerformance = timerMode == MeasurementTimerMode.InternalHighPerformance;
 
                 try
@@ -510,8 +509,8 @@ namespace TelneVia.Ufc2DemoSoftware.Services
                     }
 
                     // start measurement
-                    int timerMS = DeviceInterface.StartMeasurement(useExternalTimer, 1000, useInternalTimerHighPerformance);
-                    if (!useExternalTimer && timerMS > 0)
+                    int timerMS = DeviceInterface.StartMeasurement(useInternalTimer, 1000, useInternalTimerHighPerformance);
+                    if (!useInternalTimer && timerMS > 0)
                     {
                         MeasurementUpdateInterval = TimeSpan.FromMilliseconds(timerMS);
                         timerMeasurement.Interval = MeasurementUpdateInterval;

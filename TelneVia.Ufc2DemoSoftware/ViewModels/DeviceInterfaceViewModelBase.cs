@@ -98,11 +98,11 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
 
         private object devicesLock = new object();
 
-        public DeviceInterfaceViewModelBase(IDeviceService picoProgService, IAssemblyInfoService assemblyInfoService, IHelpService helpService)
+        public DeviceInterfaceViewModelBase(IDeviceService deviceService, IAssemblyInfoService assemblyInfoService, IHelpService helpService)
             :
             base(assemblyInfoService, helpService)
         {
-            DeviceService = picoProgService;
+            DeviceService = deviceService;
 
             BindingOperations.EnableCollectionSynchronization(Devices, devicesLock);
 

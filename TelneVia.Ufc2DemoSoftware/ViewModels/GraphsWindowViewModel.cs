@@ -100,7 +100,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
 
         private readonly System.Timers.Timer UpdatePlotsTimer = new System.Timers.Timer() { Interval = 200 };
 
-        public GraphsWindowViewModel(IDeviceService picoProgService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, IDataCacheService dataCacheService) : base(picoProgService, assemblyInfoService, helpService)
+        public GraphsWindowViewModel(IDeviceService deviceService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, IDataCacheService dataCacheService) : base(deviceService, assemblyInfoService, helpService)
         {
             DataCacheService = dataCacheService;
             DataCacheService.DataBuffersChanged += OnDataBuffersChanged;
@@ -198,8 +198,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (DeviceInterface != null)
             {
-                bool isMeasuring = DeviceService.GetIsMeasuring();
-                if (isMeasuring)
+                if (DeviceService.GetIsMeasuring())
                     UpdatePlotsTimer.Start();
                 else
                     UpdatePlotsTimer.Stop();

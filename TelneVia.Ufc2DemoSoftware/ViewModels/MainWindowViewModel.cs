@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Threading;
-using At2Tools.Data;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Io;
 using TelneVia.Common.Services.Interfaces;
@@ -229,10 +228,10 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         #endregion
 
         #region construction
-        public MainWindowViewModel(IDeviceService picoProgService, IAssemblyInfoService assemblyInfoService,
+        public MainWindowViewModel(IDeviceService deviceService, IAssemblyInfoService assemblyInfoService,
             IHelpService helpService, IFileSystemService fileSystemService, IDataCacheService dataCacheService,
             ISessionService sessionService, IDialogService dialogService, INotificationService notificationService)
-            : base(picoProgService, assemblyInfoService, helpService)
+            : base(deviceService, assemblyInfoService, helpService)
         {
             FileSystemService = fileSystemService;
             DataCacheService = dataCacheService;
@@ -362,7 +361,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                     FileInfo fileInfo = new FileInfo(path);
                     if (fileInfo.Exists || Directory.Exists(fileInfo.DirectoryName))
                     {
-                        folder = new FileInfo(path).DirectoryName;
+                        folder = fileInfo.DirectoryName;
                     }
                     file = fileInfo.Name;
                 }
@@ -374,7 +373,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                 );
                 if (!string.IsNullOrWhiteSpace(path))
                 {
-                    ((CsvLogger)DeviceInterface.Logger).FolderPath = path;
+                    DeviceInterface.Logger.FolderPath = path;
                     OpenStoreDataFolderCommand.RaiseCanExecuteChanged();
                 }
             }
@@ -390,7 +389,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                     if (info.Exists)
                     {
                         string file = $"{DateTime.Now:yyyy_MM_dd}_data.csv";
-                        ((CsvLogger)DeviceInterface.Logger).FolderPath = Path.Combine(info.FullName, file);
+                        DeviceInterface.Logger.FolderPath = Path.Combine(info.FullName, file);
                         OpenStoreDataFolderCommand.RaiseCanExecuteChanged();
                     }
                 }
@@ -407,7 +406,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
             {
                 try
                 {
-                    string filePath = ((CsvLogger)DeviceInterface.Logger).FolderPath;
+                    string filePath = DeviceInterface.Logger.FolderPath;
                     if (filePath != null && !string.IsNullOrWhiteSpace(filePath))
                     {
                         FileInfo info = new FileInfo(filePath);

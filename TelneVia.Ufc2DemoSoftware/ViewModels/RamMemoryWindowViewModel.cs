@@ -111,10 +111,10 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         protected INotificationService NotificationService { get; private set; }
        
 
-        public RamMemoryWindowViewModel(IDeviceService picoProgService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, INotificationService notificationService,
+        public RamMemoryWindowViewModel(IDeviceService deviceService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, INotificationService notificationService,
             IDialogService dialogService)
             :
-            base(picoProgService, assemblyInfoService, helpService)
+            base(deviceService, assemblyInfoService, helpService)
         {
             DialogService = dialogService;
             NotificationService = notificationService;
@@ -157,8 +157,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             try
             {
-                byte[] writedata = Ufc2.ToByteParam(writeValue);
-                DeviceInterface.Write((ushort)Address, writedata);
+                DeviceInterface.Write((ushort)Address, Ufc2.ToByteParam(writeValue));
             }
             catch (TelneViaUsbException exc)
             {

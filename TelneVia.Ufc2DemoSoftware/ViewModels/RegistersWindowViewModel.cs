@@ -31,10 +31,10 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         protected IDialogService DialogService { get; private set; }
         protected INotificationService NotificationService { get; private set; }
 
-        public RegistersWindowViewModel(IDeviceService picoProgService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, INotificationService notificationService,
+        public RegistersWindowViewModel(IDeviceService deviceService, IAssemblyInfoService assemblyInfoService, IHelpService helpService, INotificationService notificationService,
             IDialogService dialogService)
             :
-            base(picoProgService, assemblyInfoService, helpService)
+            base(deviceService, assemblyInfoService, helpService)
         {
             DialogService = dialogService;
             NotificationService = notificationService;

@@ -386,10 +386,10 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         #region
 
         public RemoteCommandsWindowViewModel(
-            IDeviceService picoProgService,
+            IDeviceService deviceService,
             IAssemblyInfoService assemblyInfoService,
             IHelpService helpService)
-            : base(picoProgService, assemblyInfoService, helpService)
+            : base(deviceService, assemblyInfoService, helpService)
         {
             RemoteCommand.RaiseCanExecuteChanged();
             ReadSystemStatusCommand.RaiseCanExecuteChanged();
@@ -458,8 +458,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                CycleTaskRequestParams param = (CycleTaskRequestParams)requestParams;
-                DeviceService.CycleTaskRequest(param);
+                DeviceService.CycleTaskRequest((CycleTaskRequestParams)requestParams);
             }
         }
 
@@ -487,8 +486,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                         {
                             if (requestParams != null)
                             {
-                                CycleTaskRequestParams param = (CycleTaskRequestParams)requestParams;
-                                DeviceService.CycleTaskRequest(param);
+                                DeviceService.CycleTaskRequest((CycleTaskRequestParams)requestParams);
                             }
                             sched.AccurateSleep((int)ms);
                         }
@@ -530,8 +528,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
-                DeviceService.FlagRegisterReadRequest(param);
+                DeviceService.FlagRegisterReadRequest((FlagRegisterReadParams)requestParams);
             }
         }
 
@@ -539,8 +536,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
-                DeviceService.FlagRegisterReadRequest(param);
+                DeviceService.FlagRegisterReadRequest((FlagRegisterReadParams)requestParams);
             }
         }
 
@@ -548,7 +544,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
                 DeviceService.FlagRegisterReadRequest(FlagRegisterReadParams.InterruptStatusRead);
             }
         }
@@ -557,7 +552,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
                 DeviceService.FlagRegisterReadRequest(FlagRegisterReadParams.FrontendErrorStatusRead);
             }
         }
@@ -566,7 +560,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
                 DeviceService.FlagRegisterReadRequest(FlagRegisterReadParams.FrontendStatusRead);
             }
         }
@@ -575,7 +568,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
                 DeviceService.FlagRegisterReadRequest(FlagRegisterReadParams.CommunicationPollStatusRead
                     | FlagRegisterReadParams.InterruptStatusRead
                     | FlagRegisterReadParams.FrontendErrorStatusRead
@@ -587,7 +579,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterReadParams param = (FlagRegisterReadParams)requestParams;
                 DeviceService.FlagRegisterReadRequest(FlagRegisterReadParams.SystemStatusRead);
             }
         }
@@ -596,7 +587,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterClearParams param = (FlagRegisterClearParams)requestParams;
                 DeviceService.FlagRegisterClearRequest(FlagRegisterClearParams.CommunicationPollStatusWriteClear);
             }
         }
@@ -605,7 +595,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterClearParams param = (FlagRegisterClearParams)requestParams;
                 DeviceService.FlagRegisterClearRequest(FlagRegisterClearParams.InterruptStatusWriteClear);
             }
         }
@@ -614,7 +603,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterClearParams param = (FlagRegisterClearParams)requestParams;
                 DeviceService.FlagRegisterClearRequest(FlagRegisterClearParams.FrontendErrorStatusWriteClear);
             }
         }
@@ -623,7 +611,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterClearParams param = (FlagRegisterClearParams)requestParams;
                 DeviceService.FlagRegisterClearRequest(FlagRegisterClearParams.FrontendStatusWriteClear);
             }
         }
@@ -632,7 +619,6 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                FlagRegisterClearParams param = (FlagRegisterClearParams)requestParams;
                 DeviceService.FlagRegisterClearRequest(FlagRegisterClearParams.CommunicationPollStatusWriteClear
                     | FlagRegisterClearParams.InterruptStatusWriteClear
                     | FlagRegisterClearParams.FrontendErrorStatusWriteClear
@@ -644,8 +630,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                ServiceTaskRequestParams param = (ServiceTaskRequestParams)requestParams;
-                DeviceService.ServiceTaskRequest(param);
+                DeviceService.ServiceTaskRequest((ServiceTaskRequestParams)requestParams);
             }
         }
 
@@ -653,8 +638,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
         {
             if (requestParams != null)
             {
-                ResetManagementRequestParams param = (ResetManagementRequestParams)requestParams;
-                DeviceService.ResetManagementRequest(param);
+                DeviceService.ResetManagementRequest((ResetManagementRequestParams)requestParams);
 
                 // Disable trigger mode on board:
                 MeasurementModeControlParams &= ~MeasureModeControlParams.MainTriggerEnableOn;

@@ -102,8 +102,7 @@ namespace TelneVia.Ufc2DemoSoftware.Views.Components
                             {
                                 if (box != cb)
                                 {
-                                    var value = box?.SelectedItem?.Equals(item);
-                                    if (value.GetValueOrDefault())
+                                    if (box?.SelectedItem?.Equals(item) == true)
                                     {
                                         box.SelectedItem = null;
                                     }
@@ -182,8 +181,7 @@ namespace TelneVia.Ufc2DemoSoftware.Views.Components
         /// <returns></returns>
         private ScottPlot.IYAxis? GetLeftMostRightAxis()
         {
-            var yAxis = ViewModel.PlotControl.Plot.Axes.GetYAxes();
-            foreach (var axis in yAxis)
+            foreach (var axis in ViewModel.PlotControl.Plot.Axes.GetYAxes())
             {
                 if (axis.IsVisible)
                 {

@@ -93,7 +93,7 @@ namespace TelneVia.Ufc2DemoSoftware.Views.Windows
             var window_function = windows.Where(w => w is Func<T>).FirstOrDefault();
             if (window_function != null)
             {
-                var window = window_function() as Window;
+                var window = window_function();
                 window.Show();
                 window.Closed += new EventHandler((s, e) =>
                 {
