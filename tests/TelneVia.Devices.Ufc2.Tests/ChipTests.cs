@@ -9,7 +9,8 @@ using static TelneVia.Devices.Ufc2.Ufc2;
 namespace TelneVia.Devices.Ufc2.Tests
 {
     /// <summary>
-    /// The device-level jobs 1, 3, 4, 5, 6, 9, 10 and 11, through Ufc2 on the stand-in board as DeviceService calls it.
+    /// The device tasks (device manager, configuration load, save and write, device actions, RAM access, register reload,
+    /// remote commands), through Ufc2 on the stand-in board as DeviceService calls it.
     /// </summary>
     public class ChipTests
     {
@@ -42,7 +43,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job1_SharedDeviceManagerHoldsTheBoardAsUfc2()
+        public void SharedDeviceManagerHoldsTheBoardAsUfc2()
         {
             var manager = Ufc2.SharedDeviceManager;
             manager.AutoRemoveZombies = true;
@@ -53,7 +54,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job3_LoadConfigFillsRegisterPropertiesAndBuffer()
+        public void LoadConfigFillsRegisterPropertiesAndBuffer()
         {
             var device = NewDevice();
             device.LoadConfig(WriteCfg(CfgWords));
@@ -73,7 +74,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job4_SavedConfigLoadsBackWithTheSameWords()
+        public void SavedConfigLoadsBackWithTheSameWords()
         {
             var device = NewDevice();
             device.LoadConfig(WriteCfg(CfgWords));
@@ -85,7 +86,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job5_WriteConfigLandsInChipRamAndClearsDirty()
+        public void WriteConfigLandsInChipRamAndClearsDirty()
         {
             var device = NewDevice();
             device.LoadConfig(WriteCfg(CfgWords));
@@ -105,7 +106,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job6_BaseParamsErrorFlagClearAndSystemReset()
+        public void BaseParamsErrorFlagClearAndSystemReset()
         {
             var device = NewDevice();
             device.LoadConfig(WriteCfg(CfgWords));
@@ -142,7 +143,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job9_RamWordWrittenIsReadBack()
+        public void RamWordWrittenIsReadBack()
         {
             var device = NewDevice();
             device.Write(0x20, ToByteParam(0x12345678u));
@@ -150,7 +151,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job10_ReloadRamRegistersAndCopyThemToTheUi()
+        public void ReloadRamRegistersAndCopyThemToTheUi()
         {
             var device = NewDevice();
             device.Write(0xA0, Bytes(CfgWords.Take(19)));
@@ -171,7 +172,7 @@ namespace TelneVia.Devices.Ufc2.Tests
         }
 
         [Fact]
-        public void Job11_RemoteCommandsChangeTheBoardAndFlagProperties()
+        public void RemoteCommandsChangeTheBoardAndFlagProperties()
         {
             var device = NewDevice();
             device.Invoke(CycleTaskRequestParams.TemperatureMeasureRequest, 100);

@@ -10,7 +10,7 @@ using static TelneVia.Devices.Ufc2.Ufc2;
 namespace TelneVia.Devices.Ufc2.Tests
 {
     /// <summary>
-    /// Job 7 (measurement) and the frame layouts and formulas it rests on, through Ufc2 on the stand-in board.
+    /// The measurement and the frame layouts and formulas it rests on, through Ufc2 on the stand-in board.
     /// </summary>
     public class MeasurementTests
     {

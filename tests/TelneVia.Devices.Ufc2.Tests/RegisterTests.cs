@@ -7,7 +7,7 @@ using static TelneVia.Devices.Ufc2.Ufc2;
 namespace TelneVia.Devices.Ufc2.Tests
 {
     /// <summary>
-    /// The rules that the jobs rest on: register words decoded into and encoded from their properties, .cfg format, chip type.
+    /// The rules that the device tasks rest on: register words decoded into and encoded from their properties, .cfg format, chip type.
     /// </summary>
     public class RegisterTests
     {
