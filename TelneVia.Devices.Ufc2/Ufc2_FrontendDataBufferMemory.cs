@@ -83,7 +83,7 @@ namespace TelneVia.Devices.Ufc2
             {
                 ReadCombinedDeviceStatus(data, PicoProgInterfaceType.USBCDC);
                 ReadBundle(data);
-                ReadTemparature(data, 14 + 48);
+                ReadTemparature(data, (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE);
                 UpdateUi?.Invoke();
             }
 
@@ -95,7 +95,9 @@ namespace TelneVia.Devices.Ufc2
                 ReadCombinedDeviceStatus(data, PicoProgInterfaceType.USBCDC);
                 ReadBundle(data);
                 var hits = (int)C_TOF_HIT_NO;
-                ReadTOF(data, 14 + 48, 14 + 48 + hits * 4, Math.Min(hits, TofHitItems), Math.Min(hits, TofHitItems));
+                ReadTOF(data, (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE,
+                    (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE + hits * 4,
+                    Math.Min(hits, TofHitItems), Math.Min(hits, TofHitItems));
                 UpdateUi?.Invoke();
             }
 

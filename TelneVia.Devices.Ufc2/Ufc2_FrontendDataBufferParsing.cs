@@ -22,15 +22,15 @@ namespace TelneVia.Devices.Ufc2
                 this.device.Logger.Update();
 
                 
-                ReadBundle(data, 14+48);
+                ReadBundle(data, (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE);
                 UpdateUi?.Invoke();
                 this.device.Logger.Update();
 
-                ReadBundle(data, (14 + 48) * 2);
+                ReadBundle(data, ((int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE) * 2);
                 UpdateUi?.Invoke();
                 this.device.Logger.Update();
 
-                ReadBundle(data, (14 + 48) * 3);
+                ReadBundle(data, ((int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE) * 3);
                 UpdateUi?.Invoke();
                 
             }
@@ -38,10 +38,10 @@ namespace TelneVia.Devices.Ufc2
             internal override void Read(byte[] data)
             {
 
-                var offset = 14;
+                var offset = (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL;
                 if (this.device.PicoProgInterface.Type == PicoProgInterfaceType.HID)
                 {
-                    offset = 18;
+                    offset = (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PP;
                 }
 
                 if (this.device.ConfigurationRegister.UltrasonicProcessing_C_USM_MHIT_BATCH == C_USM_MHIT_BATCH.One_Measurement_Cycle)
@@ -87,7 +87,7 @@ namespace TelneVia.Devices.Ufc2
                     ReadTemparature(data, 594);
                     for (int bc = 0; bc < BatchBundleCount; bc++)
                     {
-                        ReadBundle(data, offset + bc * 48);
+                        ReadBundle(data, offset + bc * (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE);
                         UpdateUi?.Invoke();
                         if (bc < BatchBundleCount - 1)
                             this.device.Logger.Update();
@@ -155,9 +155,9 @@ namespace TelneVia.Devices.Ufc2
 
             }
 
-            internal void ReadBundle(byte[] data, int offset = 14)
+            internal void ReadBundle(byte[] data, int offset = (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL)
             {
-                if (data.Length - offset < 48)
+                if (data.Length - offset < (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE)
                 {
                   return;
                 }

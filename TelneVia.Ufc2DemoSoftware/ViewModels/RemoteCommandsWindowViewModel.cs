@@ -661,7 +661,7 @@ namespace TelneVia.Ufc2DemoSoftware.ViewModels
                                   | FlagRegisterClearParams.FrontendStatusWriteClear, 1);
 
             // Clear all flag registers:
-            DeviceInterface?.Invoke((FlagRegisterClearParams)0, 0);
+            DeviceInterface?.Invoke(FlagRegisterClearParams.None, 0);
 
             // Enable trigger mode and activate the frontend:
             MeasurementModeControlParams |= MeasureModeControlParams.MainTriggerEnableOn;
