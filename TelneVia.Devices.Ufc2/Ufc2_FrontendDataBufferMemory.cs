@@ -20,6 +20,11 @@ namespace TelneVia.Devices.Ufc2
             private const int TofHitItems = 61;
 
             /// <summary>
+            /// Bytes of one measurement cycle in a PicoProg Lite frame: the combined status, then the bundle.
+            /// </summary>
+            private const int PplCycleSize = (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE;
+
+            /// <summary>
             /// Length of a PicoProg (HID) frame in bytes.
             /// </summary>
             private const ushort FrameLength = 620;
@@ -83,7 +88,7 @@ namespace TelneVia.Devices.Ufc2
             {
                 ReadCombinedDeviceStatus(data, PicoProgInterfaceType.USBCDC);
                 ReadBundle(data);
-                ReadTemparature(data, (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE);
+                ReadTemparature(data, PplCycleSize);
                 UpdateUi?.Invoke();
             }
 
@@ -95,9 +100,7 @@ namespace TelneVia.Devices.Ufc2
                 ReadCombinedDeviceStatus(data, PicoProgInterfaceType.USBCDC);
                 ReadBundle(data);
                 var hits = (int)C_TOF_HIT_NO;
-                ReadTOF(data, (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE,
-                    (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE + hits * 4,
-                    Math.Min(hits, TofHitItems), Math.Min(hits, TofHitItems));
+                ReadTOF(data, PplCycleSize, PplCycleSize + hits * 4, Math.Min(hits, TofHitItems), Math.Min(hits, TofHitItems));
                 UpdateUi?.Invoke();
             }
 

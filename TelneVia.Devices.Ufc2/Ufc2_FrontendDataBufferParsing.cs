@@ -22,15 +22,15 @@ namespace TelneVia.Devices.Ufc2
                 this.device.Logger.Update();
 
                 
-                ReadBundle(data, (int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE);
+                ReadBundle(data, PplCycleSize);
                 UpdateUi?.Invoke();
                 this.device.Logger.Update();
 
-                ReadBundle(data, ((int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE) * 2);
+                ReadBundle(data, PplCycleSize * 2);
                 UpdateUi?.Invoke();
                 this.device.Logger.Update();
 
-                ReadBundle(data, ((int)FrontendDataBufferAddress.COMBINED_STATUS_SIZE_PPL + (int)FrontendDataBufferAddress.USM_BUNDLE_SIZE) * 3);
+                ReadBundle(data, PplCycleSize * 3);
                 UpdateUi?.Invoke();
                 
             }
